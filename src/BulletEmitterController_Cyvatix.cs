@@ -38,6 +38,7 @@ public class BulletEmitterController_Cyvatix : MonoBehaviour {
 		BulletController controller = FiredBullet.GetComponent ("BulletController") as BulletController;
 		controller.Speed = Speed;
 		controller.LifeSpan = BulletLifeSpan;
+		controller.Damage = Damage;
 	}
 
 	

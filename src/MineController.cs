@@ -73,9 +73,8 @@ public class MineController : MonoBehaviour {
 					Collider[] Hits = Physics.OverlapSphere(transform.position, 10.0f);
 					foreach (Collider Hit in Hits) {
 						if (!Hit) continue;
-						// Every rigidbody within 10 units is pushed, except one whose name is
-						// exactly "Generator".
-						if (Hit.rigidbody && !Hit.rigidbody.name.Equals("Generator")) {
+						// Every rigidbody within 10 units is pushed, except the generator's.
+						if (Hit.rigidbody && !Hit.rigidbody.name.Equals("Generator(Clone)")) {
 							Hit.rigidbody.AddExplosionForce(1000.0f, transform.position, 50, 10.0f);
 						}
 					}

@@ -367,7 +367,8 @@ public class PathFinding : MonoBehaviour {
 				if (dst_i >= 0 && dst_i < height && dst_j >= 0 && dst_j < width && grid[dst_i, dst_j] >= 0) {
 					
 					steps.Clear();
-					frame = 0;
+					// The walk reaches the source cell's centre first, then steps[0] on.
+					frame = -1;
 					pos_curr = ij2pos(src_i, src_j);
 					
 					steps = Dijkstra(src_i, src_j, dst_i, dst_j);

@@ -49,7 +49,8 @@ public class RocketController : MonoBehaviour {
 
 	/**
 	* 
-	*	Spawns an explosion and smoke at the point of impact and destroys the rocket.
+	*	Spawns an explosion and smoke at the point of impact, applies the rocket's damage to what
+	*		it hit and destroys the rocket.
 	*
 	*/
 	public void OnCollisionEnter(Collision collision) {
@@ -61,6 +62,7 @@ public class RocketController : MonoBehaviour {
         GameObject smoke = (GameObject) Instantiate(Smoke);
         smoke.transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z);
         Destroy(smoke, 1);
+		collision.gameObject.SendMessage("ApplyDamage", Damage, SendMessageOptions.DontRequireReceiver);
 		Destroy(this.gameObject);
 	}
 }

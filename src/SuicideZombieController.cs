@@ -57,7 +57,8 @@ public class SuicideZombieController : MonoBehaviour {
 				// its possible that the collider y is null
 				if (!col) continue;
 				
-				if (col.rigidbody && !col.rigidbody.name.Equals("Generator")) {
+				if (col.rigidbody && !col.rigidbody.name.Equals("Generator(Clone)")) {
+					col.rigidbody.AddExplosionForce(1000.0f, transform.position, 50, 10.0f);
 				}
 			}
 		}

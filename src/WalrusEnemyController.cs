@@ -83,7 +83,7 @@ public class WalrusEnemyController : MonoBehaviour
                 target = Target.GENERATOR;
             }
         }else if(target == Target.GENERATOR){
-            GameObject generator = GameObject.Find("Generator");
+            GameObject generator = GameObject.Find("Generator(Clone)");
             goal = new Vector3(generator.transform.position.x,generator.transform.position.y,generator.transform.position.z);
         }
         // A Health of zero is treated as unset and becomes 100. Negative values are kept.
@@ -268,8 +268,8 @@ public class WalrusEnemyController : MonoBehaviour
                 }							
             }else if(target == Target.GENERATOR){
                 line.enabled = true;
-                // Needs a GameObject named "Generator" in the scene.
-                GameObject generator = GameObject.Find("Generator");
+                // Needs a GameObject named "Generator(Clone)", an instantiated "Generator", in the scene.
+                GameObject generator = GameObject.Find("Generator(Clone)");
                 Vector3 direction = generator.transform.position - transform.position;													
                 transform.rotation = Quaternion.Slerp (transform.rotation, Quaternion.LookRotation(direction.normalized), Time.time * 100);
 
