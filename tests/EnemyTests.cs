@@ -135,4 +135,72 @@ public class EnemyTests {
 		Assert.Equal(SuicideEngineerController.State.DESTORYED, shot.state);
 		Assert.Equal(SuicideEngineerController.State.DESTORYED, hurt.state);
 	}
+
+	[Fact]
+	public void WalrusLasersAPlayerWithinTwentyAndTeleportsNearItEveryThreeSeconds () {
+		Hurt player = Player();
+		WalrusEnemyController walrus = Play.Spawn(GameScene.Walrus(), new Vector3(10, 0, 10)).GetComponent<WalrusEnemyController>();
+		LineRenderer beam = walrus.GetComponent<LineRenderer>();
+		Scene.Step();
+		Assert.Equal(WalrusEnemyController.State.SHOOTING_LASER, walrus.state);
+		Assert.False(beam.enabled);
+		Scene.Step();
+		Assert.True(beam.enabled);
+		Assert.Equal(new Vector3(0, 2, 0), beam.GetPosition(1));
+		Assert.Equal(1, player.Hits);
+		Scene.Step(1);
+		Assert.Equal(51, player.Hits);
+		Vector3 before = walrus.transform.position;
+		Scene.Step(2);
+		Assert.NotEqual(before, walrus.transform.position);
+		Assert.InRange(Flat(walrus.transform.position, Vector3.zero), 10, 20);
+		Assert.True(GameObject.Find("Horizontal Smoke(Clone)") && GameObject.Find("Vertical Smoke(Clone)"));
+	}
+
+	[Fact]
+	public void WalrusWithNoPlayerLasersTheGenerator () {
+		Play.NewScene();
+		Hurt generator = GameScene.Generator(new Vector3(5, 0, 5)).AddComponent<Hurt>();
+		WalrusEnemyController walrus = Play.Spawn(GameScene.Walrus(), new Vector3(10, 0, 10)).GetComponent<WalrusEnemyController>();
+		Scene.Step(0.1f);
+		Assert.Equal(WalrusEnemyController.State.SHOOTING_LASER, walrus.state);
+		Assert.True(walrus.GetComponent<LineRenderer>().enabled);
+		Assert.Equal(new Vector3(5, 1, 5), walrus.GetComponent<LineRenderer>().GetPosition(1));
+		Assert.True(generator.Hits > 0);
+	}
+
+	[Fact]
+	public void WhaleChargesThreeSecondsThenLasersThePlayer () {
+		Hurt player = Player();
+		GameObject whale = Play.Spawn(GameScene.Whale(), new Vector3(20, 0, 0));
+		WhaleEnemyController controller = whale.GetComponent<WhaleEnemyController>();
+		Scene.Step();
+		Assert.Equal(Play.Ground(20, 0) + 4, whale.transform.position.y, 4);
+		Assert.Equal(WhaleEnemyController.State.CHARGING_LASER, controller.state);
+		Assert.True(whale.GetComponent<ParticleSystem>().isPlaying);
+		Assert.True(whale.transform.Find("whale").GetComponent<Animation>().IsPlaying("fastswim"));
+		Scene.Step(3);
+		Assert.Equal(0, player.Hits);
+		Scene.Step(0.1f);
+		Assert.Equal(WhaleEnemyController.State.SHOOTING_LASER, controller.state);
+		Assert.True(whale.GetComponent<LineRenderer>().enabled);
+		Assert.Equal(new Vector3(0, 1.1f, 0), whale.GetComponent<LineRenderer>().GetPosition(1));
+		Assert.True(player.Hits > 0);
+	}
+
+	[Fact]
+	public void WhaleBreaksItsChargeOffWhenThePlayerLeavesAndStartsOver () {
+		Hurt player = Player();
+		WhaleEnemyController whale = Play.Spawn(GameScene.Whale(), new Vector3(20, 0, 0)).GetComponent<WhaleEnemyController>();
+		Scene.Step(2);
+		Assert.Equal(WhaleEnemyController.State.CHARGING_LASER, whale.state);
+		player.transform.position = new Vector3(-60, 1, 0);
+		Scene.Step();
+		Assert.Equal(WhaleEnemyController.State.SWIMMING, whale.state);
+		player.transform.position = whale.transform.position + new Vector3(-10, 0, 0);
+		Scene.Step(2);
+		Assert.Equal(WhaleEnemyController.State.CHARGING_LASER, whale.state);
+		Scene.Step(1.1f);
+		Assert.Equal(WhaleEnemyController.State.SHOOTING_LASER, whale.state);
+	}
 }
