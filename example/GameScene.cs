@@ -271,8 +271,8 @@ public static class GameScene {
 			else rockets++;
 		}
 		GameObject player = GameObject.Find("Player");
-		return string.Format("t={0:F2} player={1} snakes={2} engineers={3} walruses={4} whales={5} monsters={6} bullets={7} rockets={8} portal={9}",
+		return string.Format(System.Globalization.CultureInfo.InvariantCulture, "t={0:F2} player={1} snakes={2} engineers={3} walruses={4} whales={5} monsters={6} bullets={7} rockets={8} portal={9}",
 			Time.time, player ? player.transform.position.ToString() : "gone", snakes, engineers, walruses, whales, monsters,
-			bullets, rockets, Portal ? Portal.Health.ToString("F0") : "fallen");
+			bullets, rockets, Portal ? Portal.Health.ToString("F0", System.Globalization.CultureInfo.InvariantCulture) : "fallen");
 	}
 }

@@ -31,7 +31,7 @@ namespace UnityEngine {
 		public static bool operator != (Vector3 a, Vector3 b) { return !(a == b); }
 		public override bool Equals (object other) { return other is Vector3 && this == (Vector3) other; }
 		public override int GetHashCode () { return x.GetHashCode() ^ y.GetHashCode() << 2 ^ z.GetHashCode() >> 2; }
-		public override string ToString () { return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
+		public override string ToString () { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z); }
 	}
 
 	public struct Vector2 {
