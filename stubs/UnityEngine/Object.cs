@@ -249,7 +249,6 @@ namespace UnityEngine {
 		}
 
 		public Transform GetChild (int index) { return children[index]; }
-		public int childCount { get { return children.Count; } }
 
 		public Transform Find (string childName) {
 			foreach (Transform child in children) if (child.name == childName) return child;

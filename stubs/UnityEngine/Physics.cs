@@ -10,7 +10,6 @@ namespace UnityEngine {
 
 	public class Rigidbody : Component {
 		public Vector3 velocity;
-		public float mass = 1;
 		public RigidbodyConstraints constraints;
 
 		// Pushes the body away from the explosion, less the farther it is; nothing past the radius.
@@ -18,7 +17,7 @@ namespace UnityEngine {
 			float distance = Vector3.Distance(transform.position, explosionPosition);
 			if (distance > explosionRadius) return;
 			Vector3 away = (transform.position - (explosionPosition - Vector3.up * upwardsModifier)).normalized;
-			velocity += away * (explosionForce * (1 - distance / explosionRadius) / mass * Time.deltaTime);
+			velocity += away * (explosionForce * (1 - distance / explosionRadius) * Time.deltaTime);
 		}
 	}
 
