@@ -386,9 +386,8 @@ public class PathFinding : MonoBehaviour {
 		}
 		
 		Vector3 v = pos_curr - this.transform.position;
-		// Translate defaults to the object's own space, so the world offset v maps directly only
-		// while the root is unrotated; only child 0 is turned.
-		this.transform.Translate(v.normalized * speed * Time.deltaTime);
+		// v is a world offset, so the step is taken in world space, however the root is turned.
+		this.transform.Translate(v.normalized * speed * Time.deltaTime, Space.World);
 		// Only horizontal distance counts, since waypoints sit at y = 2; within thr of 1 unit, the
 		// next waypoint is taken.
 		if (v.x * v.x + v.z * v.z < thr * thr) {

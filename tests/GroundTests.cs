@@ -74,15 +74,14 @@ public class GroundTests {
 		return (int) ((position.x + 20) / 2) + "," + (int) ((position.z + 20) / 2);
 	}
 
-	/** A walker standing on the centre of cell (5, 5) of an unobstructed grid. */
+	/** The example's player in cell (5, 5) of an unobstructed grid, turned to +x by a key walk. */
 	static GameObject Walker () {
 		Scene.Reset();
 		GameScene.Terrain(20, 40).ObstructionHeight = 100;
-		GameObject walker = new GameObject("Walker");
-		walker.transform.position = Centre(5, 5);
-		walker.AddComponent<PathFinding>();
-		GameScene.Child(walker, "Model", Vector3.zero);
-		Scene.Step();
+		GameObject walker = GameScene.Player(Centre(5, 5) - new Vector3(0.5f, 0, 0));
+		Input.SetKey(KeyCode.W, true);
+		Scene.Step(0.1f);
+		Input.SetKey(KeyCode.W, false);
 		return walker;
 	}
 
