@@ -17,6 +17,9 @@ public static class Program {
 		string line;
 		while ((line = Console.ReadLine()) != null) {
 			if (line.Trim().Length == 0) continue;
+			// The camera follows the player: x and z are the player's; QuickCameraScript sets its height.
+			GameObject player = GameObject.Find("Player"), camera = GameObject.FindWithTag("MainCamera");
+			if (player) camera.transform.position = new Vector3(player.transform.position.x, camera.transform.position.y, player.transform.position.z);
 			if (!Play(line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries))) {
 				Console.WriteLine("cannot read: " + line);
 				continue;

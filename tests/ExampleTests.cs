@@ -14,7 +14,7 @@ public class ExampleTests {
 		StringWriter output = new StringWriter();
 		TextReader input = Console.In;
 		TextWriter console = Console.Out;
-		Console.SetIn(new StringReader("key W 1\njump\nwait 4\nmouse 0 400 300 0.5\n"));
+		Console.SetIn(new StringReader("key W 1\njump\nwait 4\nmouse 0 500 300 0.5\n"));
 		Console.SetOut(output);
 		try {
 			Program.Main();
