@@ -47,6 +47,8 @@ public class FlockingController : MonoBehaviour {
 		// Runs after moving, so alignment reads last frame's per-frame displacement; on the first
 		// frame vel equals the whole position, since lastPosition starts at zero.
 		for(int i = 0; i < enemies.Length; i++){
+			// An enemy destroyed since Start is skipped.
+			if (enemies[i] == null) continue;
 			vel[i] = enemies[i].transform.position - lastPosition[i];
 			lastPosition[i] = enemies[i].transform.position;
 		}
@@ -80,7 +82,7 @@ public class FlockingController : MonoBehaviour {
 			GameObject enemy = enemies [i];
 			Vector3 neighborVec = vel[i];
 			
-			if (enemy != gameObject && Vector3.Distance (enemy.transform.position, transform.position) < neighborEnemyDist) {
+			if (enemy != null && enemy != gameObject && Vector3.Distance (enemy.transform.position, transform.position) < neighborEnemyDist) {
 				result += neighborVec;
 				count += 1;
 			}
@@ -105,7 +107,7 @@ public class FlockingController : MonoBehaviour {
 			GameObject neighbor = enemies[i];
 			
 			// if this is not my self && the distance between this and the neighbor is less than certain distance
-			if ((neighbor != gameObject) && (Vector3.Distance(neighbor.transform.position, transform.position) < neighborEnemyDist)) {
+			if ((neighbor != null) && (neighbor != gameObject) && (Vector3.Distance(neighbor.transform.position, transform.position) < neighborEnemyDist)) {
 				wsc += neighbor.transform.position;
 				count += 1;
 			}

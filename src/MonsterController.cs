@@ -41,6 +41,8 @@ public class MonsterController : MonoBehaviour {
 		// Velocities are per-frame displacements taken after moving, so alignment uses last
 		// frame's values.
 		for(int i = 0; i < enemies.Length; i++){
+			// An enemy destroyed since Start is skipped.
+			if (enemies[i] == null) continue;
 			vel[i] = enemies[i].transform.position - lastPosition[i];
 			lastPosition[i] = enemies[i].transform.position;
 		}
@@ -68,7 +70,7 @@ public class MonsterController : MonoBehaviour {
 			GameObject neighbor = enemies [i];
 			Vector3 neighborVec = vel[i];
 			
-			if (neighbor != gameObject && Vector3.Distance (neighbor.transform.position, transform.position) < neighborEnemyDist) {
+			if (neighbor != null && neighbor != gameObject && Vector3.Distance (neighbor.transform.position, transform.position) < neighborEnemyDist) {
 				result += neighborVec;
 				count += 1;
 			}
@@ -94,7 +96,7 @@ public class MonsterController : MonoBehaviour {
 			GameObject neighbor = enemies[i];
 			
 			// if this is not my self && the distance between this and the neighbor is less than certain distance
-			if ((neighbor != gameObject) && (Vector3.Distance(neighbor.transform.position, transform.position) < neighborEnemyDist)) {
+			if ((neighbor != null) && (neighbor != gameObject) && (Vector3.Distance(neighbor.transform.position, transform.position) < neighborEnemyDist)) {
 				wsc += neighbor.transform.position;
 				count += 1;
 			}

@@ -39,7 +39,7 @@ public class SentryGunController : MonoBehaviour {
 			
 			}
 			// If i am within sentry gun shooting range and not within laser range
-			if ((Mathf.Abs(transform.position.x - target.x) < SentryGunRange) ||
+			if ((Mathf.Abs(transform.position.x - target.x) < SentryGunRange) &&
 			    (Mathf.Abs(transform.position.z - target.z) < SentryGunRange)) 
 			{
 				if ((Mathf.Abs (transform.position.x - target.x) > LaserDistance) ||
@@ -52,19 +52,13 @@ public class SentryGunController : MonoBehaviour {
 					
 					if (nextFire < Time.time && targetIsLineOfSight)
 					{
-						GameObject missle = GameObject.Instantiate(EnemyRocketPrefab) as GameObject;
+						// With peers connected, the rocket is spawned over the network instead.
+						GameObject missle = (Network.connections.Length > 0 ? Network.Instantiate(EnemyRocketPrefab, transform.position, transform.rotation, 0) : GameObject.Instantiate(EnemyRocketPrefab)) as GameObject;
 						missle.transform.position = transform.position + transform.forward * 3;
 						missle.transform.rotation = transform.rotation;
 
 
 
-						// With peers connected, a network copy is spawned as well as the local
-						// one.
-						if(Network.connections.Length > 0)
-						{
-							Network.Instantiate(missle, missle.transform.position, transform.rotation, 0);
-						}
-						
 						// Random cooldown of 0.5 to 0.8 seconds between rockets.
 						nextFire = Time.time + Random.Range(0.5f,0.8f);
 					}

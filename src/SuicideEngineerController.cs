@@ -178,11 +178,11 @@ public class SuicideEngineerController : MonoBehaviour {
 						Instantiate(Mine, new Vector3(transform.position.x, transform.position.y, transform.position.z - 2f), Quaternion.identity);
 						
 						
-						// After a mine, there is a 1 in 5 chance of a new target 20 to 100 units
-						// from the player. Otherwise the enemy switches to an attack state at even
-						// odds.
+						// After a mine, with a player in the scene, there is a 1 in 5 chance of a new
+						// target 20 to 100 units from the player. Otherwise the enemy switches to an
+						// attack state at even odds.
 						int rnd = Random.Range(0, 5);
-						if(rnd == 0) {
+						if(rnd == 0 && GameObject.Find("Player") != null) {
 							//Get the player
 							GameObject player = GameObject.Find("Player");
 							

@@ -82,7 +82,8 @@ public class WalrusEnemyController : MonoBehaviour
             }else{
                 target = Target.GENERATOR;
             }
-        }else if(target == Target.GENERATOR){
+        }
+        if(target == Target.GENERATOR){
             GameObject generator = GameObject.Find("Generator(Clone)");
             goal = new Vector3(generator.transform.position.x,generator.transform.position.y,generator.transform.position.z);
         }
@@ -186,6 +187,7 @@ public class WalrusEnemyController : MonoBehaviour
                 transform.Rotate(Vector3.up*Mathf.Abs(Mathf.Sin (Time.time * 4)) * 4,Space.Self);
                 }else{
                     target = Target.GENERATOR;
+                    goal = GameObject.Find("Generator(Clone)").transform.position;
                 }				
             }else if(target == Target.GENERATOR){
                 GameObject palm = GameObject.Find("Player");
@@ -203,6 +205,7 @@ public class WalrusEnemyController : MonoBehaviour
                         return;
                     }
                 }
+                line.enabled = false;
                 Vector3 direction = goal - transform.position;													
                 transform.rotation = Quaternion.Slerp (transform.rotation, Quaternion.LookRotation(direction.normalized), Time.time * laserDamage);
                 transform.Translate(Vector3.forward*0.05f,Space.Self);
@@ -265,6 +268,8 @@ public class WalrusEnemyController : MonoBehaviour
                     }			
                 }else{
                     target = Target.GENERATOR;
+                    goal = GameObject.Find("Generator(Clone)").transform.position;
+                    state = State.SQUIRMING;
                 }							
             }else if(target == Target.GENERATOR){
                 line.enabled = true;

@@ -195,8 +195,8 @@ public class WhaleEnemyController : MonoBehaviour
                         chargingLaserTimer = Time.time;
                     }
                 }else{
-                    line.enabled = true;
-                    Vector3 direction = goal - transform.position;													
+                    line.enabled = false;
+                    Vector3 direction = generatorPos - transform.position;													
                     transform.rotation = Quaternion.Slerp (transform.rotation, Quaternion.LookRotation(direction.normalized), Time.time * laserDamage);
                     transform.Translate(Vector3.forward*0.1f,Space.Self);
                     chargingParticleSystem.Stop(true);

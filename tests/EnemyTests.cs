@@ -42,6 +42,10 @@ public class EnemyTests {
 		Scene.Step(0.5f);
 		Assert.Equal(new Vector3(7, 1, 0), near.transform.position);
 		Assert.Equal(new Vector3(-30, 1, 0), far.transform.position);
+		// An enemy it tracks since Start is destroyed: the monster swarms on without it.
+		Object.Destroy(far);
+		Scene.Step(0.5f);
+		Assert.Equal(new Vector3(6, 1, 0), near.transform.position);
 	}
 
 	[Fact]
@@ -53,12 +57,18 @@ public class EnemyTests {
 		flocking.cohesionWeight = 3;
 		flocking.separationWeight = 1;
 		flocking.monsterToPlayerWeight = 0.1f;
-		GameScene.Monster(new Vector3(20, 1, 10));
+		GameObject neighbour = GameScene.Monster(new Vector3(20, 1, 10));
 		Scene.Step();
 		// Cohesion (0, 0, 1) times 3 - 1, and (-20, 0, 0) to the player times 0.1.
 		Vector3 blend = new Vector3(-2, 0, 2).normalized;
 		Assert.Equal(new Vector3(20, 1, 0) + blend * 2 * Time.deltaTime, monster.transform.position);
 		Assert.Equal(blend, monster.transform.forward);
+		// With its neighbour destroyed, only the player pulls.
+		Object.Destroy(neighbour);
+		Scene.Step();
+		Vector3 before = monster.transform.position;
+		Scene.Step();
+		Assert.Equal(before + (new Vector3(0, 1, 0) - before).normalized * 2 * Time.deltaTime, monster.transform.position);
 	}
 
 	[Fact]
@@ -134,6 +144,19 @@ public class EnemyTests {
 		Scene.Step();
 		Assert.Equal(SuicideEngineerController.State.DESTORYED, shot.state);
 		Assert.Equal(SuicideEngineerController.State.DESTORYED, hurt.state);
+
+		// With no player, a mine layer at its goal goes on to attack, whatever it draws.
+		Object.Destroy(GameObject.Find("Player"));
+		SuicideEngineerController[] layers = new SuicideEngineerController[20];
+		for (int i = 0; i < layers.Length; i++)
+			layers[i] = Play.Spawn(GameScene.Engineer(), new Vector3(-100 + 10 * i, 0, 60)).GetComponent<SuicideEngineerController>();
+		Scene.Step();
+		foreach (SuicideEngineerController l in layers) {
+			l.state = SuicideEngineerController.State.LAYING_MINES;
+			l.Goal = l.transform.position;
+		}
+		Scene.Step();
+		foreach (SuicideEngineerController l in layers) Assert.NotEqual(SuicideEngineerController.State.LAYING_MINES, l.state);
 	}
 
 	[Fact]
@@ -160,13 +183,33 @@ public class EnemyTests {
 	[Fact]
 	public void WalrusWithNoPlayerLasersTheGenerator () {
 		Play.NewScene();
-		Hurt generator = GameScene.Generator(new Vector3(5, 0, 5)).AddComponent<Hurt>();
-		WalrusEnemyController walrus = Play.Spawn(GameScene.Walrus(), new Vector3(10, 0, 10)).GetComponent<WalrusEnemyController>();
+		Hurt generator = GameScene.Generator(new Vector3(45, 0, 45)).AddComponent<Hurt>();
+		WalrusEnemyController walrus = Play.Spawn(GameScene.Walrus(), new Vector3(40, 0, 40)).GetComponent<WalrusEnemyController>();
 		Scene.Step(0.1f);
 		Assert.Equal(WalrusEnemyController.State.SHOOTING_LASER, walrus.state);
 		Assert.True(walrus.GetComponent<LineRenderer>().enabled);
-		Assert.Equal(new Vector3(5, 1, 5), walrus.GetComponent<LineRenderer>().GetPosition(1));
+		Assert.Equal(new Vector3(45, 1, 45), walrus.GetComponent<LineRenderer>().GetPosition(1));
 		Assert.True(generator.Hits > 0);
+	}
+
+	[Fact]
+	public void WalrusWhosePlayerIsGoneGoesForTheGeneratorFromWhereverItWas () {
+		Hurt player = Player();
+		Hurt generator = GameScene.Generator(new Vector3(-150, 0, 150)).AddComponent<Hurt>();
+		WalrusEnemyController shooting = Play.Spawn(GameScene.Walrus(), new Vector3(10, 0, 10)).GetComponent<WalrusEnemyController>();
+		WalrusEnemyController roaming = Play.Spawn(GameScene.Walrus(), new Vector3(0, 0, -40)).GetComponent<WalrusEnemyController>();
+		Scene.Step(0.1f);
+		Assert.Equal(WalrusEnemyController.State.SHOOTING_LASER, shooting.state);
+		Assert.Equal(WalrusEnemyController.State.SQUIRMING, roaming.state);
+		Object.Destroy(player.gameObject);
+		float[] before = { Flat(shooting.transform.position, generator.transform.position), Flat(roaming.transform.position, generator.transform.position) };
+		Scene.Step(40);
+		// Neither lasers the generator from afar: both walk toward it.
+		Assert.Equal(0, generator.Hits);
+		Assert.Equal(WalrusEnemyController.State.SQUIRMING, shooting.state);
+		Assert.Equal(WalrusEnemyController.State.SQUIRMING, roaming.state);
+		Assert.True(Flat(shooting.transform.position, generator.transform.position) < before[0] - 50);
+		Assert.True(Flat(roaming.transform.position, generator.transform.position) < before[1] - 50);
 	}
 
 	[Fact]
@@ -202,5 +245,18 @@ public class EnemyTests {
 		Assert.Equal(WhaleEnemyController.State.CHARGING_LASER, whale.state);
 		Scene.Step(1.1f);
 		Assert.Equal(WhaleEnemyController.State.SHOOTING_LASER, whale.state);
+	}
+
+	[Fact]
+	public void WhaleWhosePlayerIsGoneSwimsToTheGeneratorAndLasersIt () {
+		Hurt player = Player();
+		Hurt generator = GameScene.Generator(new Vector3(0, 0, 120)).AddComponent<Hurt>();
+		WhaleEnemyController whale = Play.Spawn(GameScene.Whale(), new Vector3(0, 0, 45)).GetComponent<WhaleEnemyController>();
+		Scene.Step();
+		Assert.Equal(WhaleEnemyController.State.SWIMMING, whale.state);
+		Object.Destroy(player.gameObject);
+		Scene.Step(20);
+		Assert.Equal(WhaleEnemyController.State.SHOOTING_LASER, whale.state);
+		Assert.True(generator.Hits > 0);
 	}
 }

@@ -12,12 +12,12 @@ public class WeaponTests {
 		return pistol;
 	}
 
-	/** Steps the frames and gives each new shot (tagged "Bullet" from its Start on) with when and where it was first seen. */
-	static List<(GameObject shot, float time, Vector3 at)> Shots (float seconds) {
-		List<(GameObject shot, float time, Vector3 at)> shots = new List<(GameObject, float, Vector3)>();
+	/** Steps the frames and gives each new shot (tagged "Bullet" from its Start on) with when, where and which way it was first seen. */
+	static List<(GameObject shot, float time, Vector3 at, Vector3 forward)> Shots (float seconds) {
+		List<(GameObject shot, float time, Vector3 at, Vector3 forward)> shots = new List<(GameObject, float, Vector3, Vector3)>();
 		for (int n = 0; n < seconds / Time.deltaTime; n++) {
 			foreach (GameObject shot in GameObject.FindGameObjectsWithTag("Bullet"))
-				if (!shots.Exists(s => s.shot == shot)) shots.Add((shot, Time.time, shot.transform.position));
+				if (!shots.Exists(s => s.shot == shot)) shots.Add((shot, Time.time, shot.transform.position, shot.transform.forward));
 			Scene.Step();
 		}
 		return shots;
@@ -36,7 +36,7 @@ public class WeaponTests {
 		Assert.InRange(shots[1].time - shots[0].time, 0.1f, 0.13f);
 		Assert.InRange(shots[2].time - shots[1].time, 0.1f, 0.13f);
 		foreach (var shot in shots) {
-			Assert.True(Vector3.Distance(aim, shot.shot.transform.forward) < 1e-3f);
+			Assert.True(Vector3.Distance(aim, shot.forward) < 1e-3f);
 			Assert.True(shot.shot == null);
 		}
 		Assert.Equal(70, snake.Health);
@@ -101,8 +101,12 @@ public class WeaponTests {
 	[Fact]
 	public void SentryGunFiresRocketsAtThePlayerOnlyWhileItSeesThePlayer () {
 		Play.NewScene();
-		Hurt player = Play.Target("Player", "Player", new Vector3(0, 1, 0));
+		// Within 100 on z but 150 off on x: out of range, so the gun neither turns nor fires.
+		Hurt player = Play.Target("Player", "Player", new Vector3(150, 1, -40));
 		SentryGunController gun = GameScene.SentryGun(new Vector3(0, 1, -40));
+		Assert.Empty(Shots(1));
+		Assert.Equal(Vector3.forward, gun.transform.forward);
+		player.transform.position = new Vector3(0, 1, 0);
 		var rockets = Shots(3);
 		Assert.InRange(rockets.Count, 4, 6);
 		for (int i = 1; i < rockets.Count; i++) Assert.InRange(rockets[i].time - rockets[i - 1].time, 0.5f, 0.82f);
@@ -115,6 +119,14 @@ public class WeaponTests {
 		wall.AddComponent<BoxCollider>().size = new Vector3(4, 4, 1);
 		Scene.Step(1);
 		Assert.Empty(Shots(2).FindAll(r => r.shot.name == "Enemy Rocket(Clone)"));
+
+		// With peers connected, each shot is one rocket spawned over the network from the prefab.
+		Object.Destroy(wall);
+		Network.connections = new NetworkPlayer[1];
+		rockets = Shots(2);
+		Assert.NotEmpty(rockets);
+		for (int i = 0; i < rockets.Count; i++) Assert.Equal("Enemy Rocket(Clone)", rockets[i].shot.name);
+		for (int i = 1; i < rockets.Count; i++) Assert.InRange(rockets[i].time - rockets[i - 1].time, 0.5f, 0.82f);
 	}
 
 	[Fact]

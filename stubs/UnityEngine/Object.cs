@@ -81,7 +81,10 @@ namespace UnityEngine {
 			Scene.objects.Add(this);
 		}
 
-		public Transform transform { get { return (Transform) components[0]; } }
+		// As in Unity, a destroyed object's transform can no longer be reached.
+		public Transform transform {
+			get { return destroyed ? throw new InvalidOperationException(name + " has been destroyed") : (Transform) components[0]; }
+		}
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 
 		// In the scene: alive and not under a template.
@@ -160,7 +163,7 @@ namespace UnityEngine {
 		internal override void Remove () {
 			base.Remove();
 			foreach (Component c in components) c.destroyed = true;
-			foreach (Transform child in transform.children) child.gameObject.Remove();
+			foreach (Transform child in ((Transform) components[0]).children) child.gameObject.Remove();
 		}
 	}
 
