@@ -59,15 +59,15 @@ public class WalrusEnemyController : MonoBehaviour
         // Starts 2 units above the ground under the spawn point.
         transform.position = new Vector3(transform.position.x,height + 2,transform.position.z);
         if(target ==  Target.PLAYER){
-            GameObject palm = GameObject.Find("Player");
-            if(palm != null){
+            GameObject player = GameObject.Find("Player");
+            if(player != null){
                 // The goal lies on a ring around the player, with radius 20–50 and the angle in
                 // radians. Sin feeds x and Cos feeds z, so angle 0 points along +z. Distance 30 at
                 // angle π/2 gives player x + 30 at the player's z.
                 float distance = Random.Range(20.0f, 50.0f);
                 float angle = Random.Range(0f, Mathf.PI * 2);
-                float x = palm.transform.position.x + distance * Mathf.Sin(angle);
-                float z = palm.transform.position.z + distance * Mathf.Cos(angle);
+                float x = player.transform.position.x + distance * Mathf.Sin(angle);
+                float z = player.transform.position.z + distance * Mathf.Cos(angle);
                 float height2 = script.getHeight(x,z);
                 goal =  new Vector3(x,height2+1,z);
 
@@ -105,20 +105,20 @@ public class WalrusEnemyController : MonoBehaviour
                 line.SetPosition(1,new Vector3(hit.transform.position.x,hit.transform.position.y + 1,hit.transform.position.z));						
                 hit.transform.gameObject.SendMessage("ApplyDamage",laserDamage);
             }else if(target == Target.PLAYER){
-                GameObject palm = GameObject.Find("Player");			
-                if(palm != null){
+                GameObject player = GameObject.Find("Player");			
+                if(player != null){
                     // Range tests use a square box on x and z rather than a circular distance.
                     // Height is ignored.
-                    if(Mathf.Abs(transform.position.x - palm.transform.position.x)<20){
-                        if(Mathf.Abs(transform.position.z-palm.transform.position.z)<20){
+                    if(Mathf.Abs(transform.position.x - player.transform.position.x)<20){
+                        if(Mathf.Abs(transform.position.z-player.transform.position.z)<20){
                             state =  State.SHOOTING_LASER;
                         }
                     }
                     // The teleport box (25) is wider than the attack box (20). A teleport can
                     // therefore happen while the enemy is still squirming just outside attack
                     // range.
-                    if(Mathf.Abs(transform.position.x - palm.transform.position.x)<25){
-                        if(Mathf.Abs(transform.position.z-palm.transform.position.z)<25){
+                    if(Mathf.Abs(transform.position.x - player.transform.position.x)<25){
+                        if(Mathf.Abs(transform.position.z-player.transform.position.z)<25){
                             // Teleport: smoke at the old spot, a jump to a random point 10–20
                             // units from the player on the ground, smoke again, then the timer
                             // restarts. The return skips movement this frame.
@@ -138,8 +138,8 @@ public class WalrusEnemyController : MonoBehaviour
                                 //Reappear
                                 float distance2 = Random.Range(10.0f, 20.0f);
                                 float angle2 = Random.Range(0f, Mathf.PI * 2);
-                                float x2 = palm.transform.position.x + distance2 * Mathf.Sin(angle2);
-                                float z2 = palm.transform.position.z + distance2 * Mathf.Cos(angle2);
+                                float x2 = player.transform.position.x + distance2 * Mathf.Sin(angle2);
+                                float z2 = player.transform.position.z + distance2 * Mathf.Cos(angle2);
                                 float height2 = script.getHeight(x2,z2);                                         
                                 transform.position = new Vector3(x2,height2,z2);
                                 smoke = (GameObject) Instantiate(HortizontalSmoke);
@@ -157,10 +157,10 @@ public class WalrusEnemyController : MonoBehaviour
                     // player's current position, and movement is skipped this frame.
                     if(Mathf.Abs(transform.position.x - goal.x) < 5){
                         if(Mathf.Abs(transform.position.z-goal.z) <5){
-                            float y2 = Random.Range(20.0f, 50.0f);
+                            float distance2 = Random.Range(20.0f, 50.0f);
                             float angle2 = Random.Range(0f, Mathf.PI * 2);
-                            float x2 = palm.transform.position.x + y2 * Mathf.Sin(angle2);
-                            float z2 = palm.transform.position.z + y2 * Mathf.Cos(angle2);
+                            float x2 = player.transform.position.x + distance2 * Mathf.Sin(angle2);
+                            float z2 = player.transform.position.z + distance2 * Mathf.Cos(angle2);
                             GameObject terrain2 = GameObject.Find("Terrain");
                             TerrainGenerator script2 = (TerrainGenerator) terrain2.GetComponent("TerrainGenerator");
                             float height2 = script2.getHeight(x2,z2);
@@ -190,10 +190,10 @@ public class WalrusEnemyController : MonoBehaviour
                     goal = GameObject.Find("Generator(Clone)").transform.position;
                 }				
             }else if(target == Target.GENERATOR){
-                GameObject palm = GameObject.Find("Player");
+                GameObject player = GameObject.Find("Player");
                 // A player within 20 units on both axes takes priority over the generator.
-                if(palm != null && Mathf.Abs(transform.position.x - palm.transform.position.x)<20){
-                    if(Mathf.Abs(transform.position.z-palm.transform.position.z)<20){
+                if(player != null && Mathf.Abs(transform.position.x - player.transform.position.x)<20){
+                    if(Mathf.Abs(transform.position.z-player.transform.position.z)<20){
                         target = Target.PLAYER;
                         state =  State.SHOOTING_LASER;
                         return;
@@ -214,8 +214,8 @@ public class WalrusEnemyController : MonoBehaviour
 		
         }else if (state == State.SHOOTING_LASER){			
             if(target == Target.PLAYER){
-                GameObject palm = GameObject.Find("Player");						
-                if(palm != null){
+                GameObject player = GameObject.Find("Player");						
+                if(player != null){
                     // This teleport does not return. The new point is at most 20 units from the
                     // player, so both axis offsets stay within 20, and the range test below keeps
                     // the enemy shooting.
@@ -233,8 +233,8 @@ public class WalrusEnemyController : MonoBehaviour
                         //Reappear
                         float distance2 = Random.Range(10.0f, 20.0f);
                         float angle2 = Random.Range(0f, Mathf.PI * 2);
-                        float x2 = palm.transform.position.x + distance2 * Mathf.Sin(angle2);
-                        float z2 = palm.transform.position.z + distance2 * Mathf.Cos(angle2);
+                        float x2 = player.transform.position.x + distance2 * Mathf.Sin(angle2);
+                        float z2 = player.transform.position.z + distance2 * Mathf.Cos(angle2);
                         float height2 = script.getHeight(x2,z2);   						
                         transform.position = new Vector3(x2,height2,z2);
                         smoke = (GameObject) Instantiate(HortizontalSmoke);
@@ -246,12 +246,12 @@ public class WalrusEnemyController : MonoBehaviour
                         teleportTimer = Time.time + disappearRate;
                     }
 
-                    if(Mathf.Abs(transform.position.x - palm.transform.position.x) >20 || Mathf.Abs(transform.position.z-palm.transform.position.z) >20){
+                    if(Mathf.Abs(transform.position.x - player.transform.position.x) >20 || Mathf.Abs(transform.position.z-player.transform.position.z) >20){
                         state = State.SQUIRMING;
                         line.enabled = false;
                     }else{
                         line.enabled = true;
-                        Vector3 direction = palm.transform.position - transform.position;													
+                        Vector3 direction = player.transform.position - transform.position;													
                         // Time.time × 100 reaches 1 after 0.01 s of play, so the enemy effectively
                         // snaps to face the player.
                         transform.rotation = Quaternion.Slerp (transform.rotation, Quaternion.LookRotation(direction.normalized), Time.time * 100);
@@ -259,11 +259,11 @@ public class WalrusEnemyController : MonoBehaviour
                         // The beam starts 2 units ahead of and 5.5 units above the pivot, and ends
                         // 1 unit above the target's pivot.
                         line.SetPosition(0, transform.position + transform.forward*2 + transform.up*5.5f);
-                        line.SetPosition(1,new Vector3(palm.transform.position.x,palm.transform.position.y+1,palm.transform.position.z));
+                        line.SetPosition(1,new Vector3(player.transform.position.x,player.transform.position.y+1,player.transform.position.z));
 
                         // With default options, SendMessage logs an error if no component on the
                         // player has ApplyDamage.
-                        palm.SendMessage("ApplyDamage",laserDamage);
+                        player.SendMessage("ApplyDamage",laserDamage);
 				
                     }			
                 }else{

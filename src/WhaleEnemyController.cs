@@ -54,12 +54,12 @@ public class WhaleEnemyController : MonoBehaviour
         GameObject terrain = GameObject.Find("Terrain");
         TerrainGenerator script = (TerrainGenerator) terrain.GetComponent("TerrainGenerator"); 
         if(target ==  Target.PLAYER){
-            GameObject palm = GameObject.Find ("Player");
-            if(palm != null){
+            GameObject player = GameObject.Find ("Player");
+            if(player != null){
                 float distance = Random.Range(20.0f, 50.0f);
                 float angle = Random.Range(0f, Mathf.PI * 2);
-                float x = palm.transform.position.x + distance * Mathf.Sin(angle);
-                float z = palm.transform.position.z + distance * Mathf.Cos(angle);
+                float x = player.transform.position.x + distance * Mathf.Sin(angle);
+                float z = player.transform.position.z + distance * Mathf.Cos(angle);
                 float height = script.getHeight(x,z);
                 goal =  new Vector3(x,height + 2,z);
 
@@ -107,13 +107,13 @@ public class WhaleEnemyController : MonoBehaviour
             GameObject player = GameObject.Find("Player");			
             if(player != null){
 
-                Vector3 palm = player.transform.position;
+                Vector3 playerPos = player.transform.position;
                 GameObject terrain = GameObject.Find("Terrain");
                 TerrainGenerator script = (TerrainGenerator) terrain.GetComponent("TerrainGenerator"); 
                 float height = script.getHeight(transform.position.x,transform.position.z);
                 transform.position = new Vector3(transform.position.x,height + 4,transform.position.z);	
                 if(state == State.SWIMMING){
-                    if(Mathf.Abs(transform.position.x - palm.x)< LASER_DISTANCE && Mathf.Abs(transform.position.z-palm.z)<LASER_DISTANCE){
+                    if(Mathf.Abs(transform.position.x - playerPos.x)< LASER_DISTANCE && Mathf.Abs(transform.position.z-playerPos.z)<LASER_DISTANCE){
                         state =  State.CHARGING_LASER;
                         // A chargingLaserTimer of zero means "not charging". It is reset whenever
                         // the target leaves range, so the charge starts over. Entering range at t
@@ -123,10 +123,10 @@ public class WhaleEnemyController : MonoBehaviour
                             chargingParticleSystem.Play(true);
                         }
                     }else if(Mathf.Abs(transform.position.x - goal.x) < 5 && Mathf.Abs(transform.position.z-goal.z) <5){
-                        float y = Random.Range(20.0f, 50.0f);
+                        float distance = Random.Range(20.0f, 50.0f);
                         float angle = Random.Range(0f, Mathf.PI * 2);
-                        float x = player.transform.position.x + y * Mathf.Sin(angle);
-                        float z = player.transform.position.z + y * Mathf.Cos(angle);
+                        float x = player.transform.position.x + distance * Mathf.Sin(angle);
+                        float z = player.transform.position.z + distance * Mathf.Cos(angle);
                         float height3 = script.getHeight(x,z);
                         goal =  new Vector3(x,height3 + 2,z);
                         if(DebugMode){
@@ -146,7 +146,7 @@ public class WhaleEnemyController : MonoBehaviour
 
                 }else if(state == State.CHARGING_LASER){
                     // Leaving the box on either axis aborts the charge and the count.
-                    if(Mathf.Abs(transform.position.x - palm.x) >LASER_DISTANCE || Mathf.Abs(transform.position.z-palm.z) >LASER_DISTANCE){
+                    if(Mathf.Abs(transform.position.x - playerPos.x) >LASER_DISTANCE || Mathf.Abs(transform.position.z-playerPos.z) >LASER_DISTANCE){
                         chargingLaserTimer = 0;
                         state = State.SWIMMING;
                     }else{
@@ -155,20 +155,20 @@ public class WhaleEnemyController : MonoBehaviour
                         if(Time.time - chargingLaserTimer > 3.0f){
                             state = State.SHOOTING_LASER;
                         }	
-                        Vector3 direction = palm - transform.position;													
+                        Vector3 direction = playerPos - transform.position;													
                         // The factor passes 1 after 0.01 s of play, so facing is effectively
                         // instant.
                         transform.rotation = Quaternion.Slerp (transform.rotation, Quaternion.LookRotation(direction.normalized), Time.time * 100);
                         chargingParticleSystem.Play(true);
                     }
                 }else if(state == State.SHOOTING_LASER){				
-                    if(Mathf.Abs(transform.position.x - palm.x) >LASER_DISTANCE || Mathf.Abs(transform.position.z-palm.z) >LASER_DISTANCE){
+                    if(Mathf.Abs(transform.position.x - playerPos.x) >LASER_DISTANCE || Mathf.Abs(transform.position.z-playerPos.z) >LASER_DISTANCE){
                         line.enabled = false;
                         state = State.SWIMMING;
                         chargingLaserTimer = 0;
                     }else{
                         line.enabled = true;
-                        Vector3 direction = palm - transform.position;													
+                        Vector3 direction = playerPos - transform.position;													
                         transform.rotation = Quaternion.Slerp (transform.rotation, Quaternion.LookRotation(direction.normalized), Time.time * 100);
                         line.SetPosition(0, transform.position + transform.forward*0.1f);
                         // The beam ends 0.1 units above the player's pivot.
