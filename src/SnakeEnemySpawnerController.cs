@@ -62,7 +62,7 @@ public class SnakeEnemySpawnerController : MonoBehaviour {
 			// Spawn point lies on a ring 20 to 30 units around the spawner, e.g. distance 25 and
 			// theta 0 gives (x, z + 25).
 			float distance = Random.Range(20f, 30f);
-			float theta = Random.Range(0f, 2 * 3.14159265f);
+			float theta = Random.Range(0f, 2 * Mathf.PI);
 			
 			float x = transform.position.x + distance * Mathf.Sin(theta);
 			float z = transform.position.z + distance * Mathf.Cos(theta);

@@ -71,7 +71,7 @@ public class SuicideEnemySpawnerController : MonoBehaviour {
 		if (enemyList.Count < MaxNumberOfEnemies && Time.time > rate) {
 			// New enemies appear on a ring 20 to 30 units from the spawner, at a random angle.
 			float distance = Random.Range(20f, 30f);
-			float theta = Random.Range(0f, 2 * 3.14159265f);
+			float theta = Random.Range(0f, 2 * Mathf.PI);
 			
 			float x = transform.position.x + distance * Mathf.Sin(theta);
 			float z = transform.position.z + distance * Mathf.Cos(theta);

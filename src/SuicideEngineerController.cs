@@ -155,7 +155,7 @@ public class SuicideEngineerController : MonoBehaviour {
 					// The mine target is 20 to 50 units from the player and 1 unit above the
 					// terrain there.
 					float distance = Random.Range(20f, 50f);
-					float theta = Random.Range(0f, 2 * 3.14159265f);
+					float theta = Random.Range(0f, 2 * Mathf.PI);
 					
 					float x = player.transform.position.x + distance * Mathf.Sin(theta);
 					float z = player.transform.position.z + distance * Mathf.Cos(theta);
@@ -187,7 +187,7 @@ public class SuicideEngineerController : MonoBehaviour {
 							GameObject player = GameObject.Find("Player");
 							
 							float distance = Random.Range(20f, 100f);
-							float theta = Random.Range(0f, 2 * 3.14159265f);
+							float theta = Random.Range(0f, 2 * Mathf.PI);
 							
 							float x = player.transform.position.x + distance * Mathf.Sin(theta);
 							float z = player.transform.position.z + distance * Mathf.Cos(theta);
@@ -227,7 +227,7 @@ public class SuicideEngineerController : MonoBehaviour {
 			// the spawner removes it.
 			rigidbody.constraints = RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationZ;
 			Vector3 relativePos = Goal - this.transform.position;
-			this.transform.rotation = Quaternion.Slerp(this.transform.rotation, Quaternion.LookRotation(relativePos.normalized), Time.time * 0.1f);
+			this.transform.rotation = Quaternion.Slerp(this.transform.rotation, Quaternion.LookRotation(relativePos.normalized), Time.time * this.rotationSpeed);
 			transform.Translate(Vector3.forward * movementSpeed, Space.Self);
 			
 			//Enemy running animation
