@@ -44,8 +44,8 @@ public class SnakeEnemySpawnerController : MonoBehaviour {
 					
 					// A null slot drops nothing, so null entries lower the chance of a pickup.
 					if (ResourceToDrop[rnd] != null) {
-						GameObject enemy = (GameObject)Instantiate(ResourceToDrop[rnd]);
-						enemy.transform.position = new Vector3(enemyList[i].transform.position.x, yValue + 1, enemyList[i].transform.position.z);
+						GameObject resource = (GameObject)Instantiate(ResourceToDrop[rnd]);
+						resource.transform.position = new Vector3(enemyList[i].transform.position.x, yValue + 1, enemyList[i].transform.position.z);
 					}
 				}
 				
@@ -96,8 +96,8 @@ public class SnakeEnemySpawnerController : MonoBehaviour {
 				int rnd = Random.Range(0, ResourceToDrop.Length);
 				
 				if (ResourceToDrop[rnd] != null) {
-					GameObject enemy = (GameObject)Instantiate(ResourceToDrop[rnd]);
-					enemy.transform.position = new Vector3(enemyList[i].transform.position.x, yValue + 1, enemyList[i].transform.position.z);
+					GameObject resource = (GameObject)Instantiate(ResourceToDrop[rnd]);
+					resource.transform.position = new Vector3(enemyList[i].transform.position.x, yValue + 1, enemyList[i].transform.position.z);
 				}
 			}
 			

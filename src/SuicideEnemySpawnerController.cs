@@ -42,8 +42,8 @@ public class SuicideEnemySpawnerController : MonoBehaviour {
 					int rnd = Random.Range(0, ResourceToDrop.Length);
 					
 					if (ResourceToDrop[rnd] != null) {
-						GameObject enemy = (GameObject)Instantiate(ResourceToDrop[rnd]);
-						enemy.transform.position = new Vector3(enemyList[i].transform.position.x, yValue + 1, enemyList[i].transform.position.z);
+						GameObject resource = (GameObject)Instantiate(ResourceToDrop[rnd]);
+						resource.transform.position = new Vector3(enemyList[i].transform.position.x, yValue + 1, enemyList[i].transform.position.z);
 					}
 				}
 				
@@ -106,8 +106,8 @@ public class SuicideEnemySpawnerController : MonoBehaviour {
 				int rnd = Random.Range(0, ResourceToDrop.Length);
 				
 				if (ResourceToDrop[rnd] != null) {
-					GameObject enemy = (GameObject)Instantiate(ResourceToDrop[rnd]);
-					enemy.transform.position = new Vector3(enemyList[i].transform.position.x, yValue + 1, enemyList[i].transform.position.z);
+					GameObject resource = (GameObject)Instantiate(ResourceToDrop[rnd]);
+					resource.transform.position = new Vector3(enemyList[i].transform.position.x, yValue + 1, enemyList[i].transform.position.z);
 				}
 			}
 			
